@@ -41,6 +41,10 @@ namespace Tests
 
             Assert.True(message.ValidateArgs(0x21, out p, out pos, out byte? arrived));
             Assert.Equal((byte)0x21, arrived);
+            Assert.False(message.ValidateArgs(0x22, out p, out pos, out arrived));
+            Assert.Equal((byte)0x21, arrived);
+            Assert.False(Malformed.ValidateArgs(0x21, out p, out pos, out arrived));
+            Assert.Null(arrived);
 
             List<byte[]> list = message.GetList()!;
             Assert.Equal(3, list.Count);

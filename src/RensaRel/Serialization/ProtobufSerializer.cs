@@ -226,13 +226,13 @@ namespace RensaRel.Serialization
         }
 
         /// <summary>
-        /// firstByte is null whenever ValidateFirstArg fails, including a wrong command byte. The
-        /// repeated target check below is therefore always true once reached.
+        /// firstByte holds the command byte that arrived whenever the message decodes, and is null
+        /// only for null, empty or undecodable input; the result is true only for the target byte.
         /// </summary>
         public static bool ValidateArgs<T1>(this byte[] args, byte bTargetValue, out T1? item1, out byte? firstByte)
         {
             item1 = default(T1);
-            if (!ValidateFirstArg(args, bTargetValue, out List<byte[]> list))
+            if (!ValidateArgList(args, out List<byte[]> list))
             {
                 firstByte = null;
                 return false;
@@ -246,7 +246,7 @@ namespace RensaRel.Serialization
         {
             item1 = default(T1);
             item2 = default(T2);
-            if (!ValidateFirstArg(args, bTargetValue, out List<byte[]> list))
+            if (!ValidateArgList(args, out List<byte[]> list))
             {
                 firstByte = null;
                 return false;
@@ -268,7 +268,7 @@ namespace RensaRel.Serialization
             item1 = default(T1);
             item2 = default(T2);
             item3 = default(T3);
-            if (!ValidateFirstArg(args, bTargetValue, out List<byte[]> list))
+            if (!ValidateArgList(args, out List<byte[]> list))
             {
                 firstByte = null;
                 return false;
@@ -293,7 +293,7 @@ namespace RensaRel.Serialization
             item2 = default(T2);
             item3 = default(T3);
             item4 = default(T4);
-            if (!ValidateFirstArg(args, bTargetValue, out List<byte[]> list))
+            if (!ValidateArgList(args, out List<byte[]> list))
             {
                 firstByte = null;
                 return false;
