@@ -122,7 +122,7 @@ namespace RensaRel.Serialization
         /// </summary>
         public static List<byte[]> ListToByteArrayList(params object[] objs)
         {
-            return objs.Select<object, byte[]>(x => x is byte[] ? (x as byte[])! : x is byte ? new byte[1] { (byte)x } : x is int && (int)x <= 255 && (int)x >= 0 ? new byte[1] { (byte)((int)x) } : SerializeProtobuf(x)).ToList();
+            return objs.Select<object, byte[]>(x => x is byte[] ? (x as byte[])! : x is byte ? new byte[1] { (byte)x } : x is int && (int)x <= byte.MaxValue && (int)x >= byte.MinValue ? new byte[1] { (byte)((int)x) } : SerializeProtobuf(x)).ToList();
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace RensaRel.Serialization
             firstByte = default(byte?);
             // firstByte is set whenever the list has at least one entry, even when the count or
             // value check then fails, so callers can see which command arrived.
-            return args != null && TryDeserializeProtobuf<List<byte[]>>(args, out List<byte[]> list) && list.Count != 0 && (firstByte = new byte?((byte)list[0][0])) is byte b && list.Count == 1 && b == bTargetValue;
+            return args != null && TryDeserializeProtobuf<List<byte[]>>(args, out List<byte[]> list) && list.Count != 0 && (firstByte = list[0][0]) is byte b && list.Count == 1 && b == bTargetValue;
         }
 
         /// <summary>
