@@ -38,10 +38,10 @@ namespace RensaRel.Android.Services
         {
             // A binder of another type makes this direct cast throw, so OnBound never runs.
             RemoteService = (RemoteType)service;
-            if ((RemoteService != null))
+            if (RemoteService != null)
             {
                 isBound = true;
-                if ((OnBoundProcedure != null))
+                if (OnBoundProcedure != null)
                 {
                     OnBoundProcedure();
                 }
