@@ -78,7 +78,7 @@ namespace FenreDor.App
         public eLoggingType LoggingType { get; set; }
 
         /// <summary>
-        /// Field 13 was placed after 12 even though the property is declared next to TroId. Its
+        /// Field 13 was placed after 12 even though the constructor sets it next to TroId. Its
         /// number, not its position in the class, is what counts on the wire.
         /// </summary>
         [ProtoMember(13, IsRequired = true)]
